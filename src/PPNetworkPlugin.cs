@@ -1,0 +1,42 @@
+using UnityEngine;
+using System.Runtime.InteropServices;		// Needed for the DllImport attribute
+
+
+public class PPNetworkPlugin : MonoBehaviour {
+
+	// Now we just need a function defined to import from the DLL. For this function we'll need the DllImport attribute from the System.Runtime.InteropServices namespace. 
+	[DllImport("PPNetwork")]
+	private static extern int Initialize();
+
+	[DllImport("PPNetwork")]
+	private static extern int Shutdown();
+
+	[DllImport("PPNetwork")]
+	private static extern int Connect( string ipAddress, int port );
+
+	// Use this for initialization
+	void Awake () {
+		
+	}
+	
+	void Start () {
+		// The result code is only logged. Loading fails here with DllNotFoundException if the
+		// PPNetwork library is absent.
+		int intConnect = Initialize();
+		Debug.Log(intConnect);
+	}
+
+	// Update is called once per frame
+	void Update () {
+		
+	}
+
+	/// <summary>
+	/// Stop is not a Unity message, so it runs only when called explicitly.
+	/// </summary>
+	void Stop()
+	{
+		int intConnect = Shutdown();
+		Debug.Log(intConnect);
+	}
+}
