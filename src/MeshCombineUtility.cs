@@ -217,6 +217,17 @@ public partial class MeshCombineUtility {
 		offset += vertexcount;
 	} // end CopyNormal()
 
+	// Copy and transform tangents, keeping the handedness in w
+	static void CopyTangents (
+		int vertexcount, Vector4[] src, Vector4[] dst, ref int offset, Matrix4x4 transform) {
+		for (int i=0;i<src.Length;i++) {
+			Vector4 p4 = src[i];
+			Vector3 p = transform.MultiplyVector (new Vector3(p4.x, p4.y, p4.z)).normalized;
+			dst[i + offset] = new Vector4(p.x, p.y, p.z, p4.w);
+		}
+		offset += vertexcount;
+	} // end CopyTangents()
+
 	// Copy UVs (planar map)
 	static void Copy (int vertexcount, Vector2[] src, Vector2[] dst, ref int offset) {
 		for (int i=0;i<src.Length;i++) {
