@@ -15,7 +15,7 @@ public class FootstepTriggerHandlers : MonoBehaviour {
 	/// <summary>
 	/// Comparing roots ignores colliders from this player's own hierarchy.
 	/// </summary>
-	private void OnTriggerEnter (Collider other)
+	private void OnFootstepTriggerEnter (Collider other)
 	{
 		// make sure the person entering the trigger is a different instance from this player:
 		if (other.transform.root != transform.root) {
@@ -26,7 +26,7 @@ public class FootstepTriggerHandlers : MonoBehaviour {
 	/// <summary>
 	/// Unparents the whole hierarchy on any trigger exit, whichever collider left.
 	/// </summary>
-	private void OnTriggerExit (Collider other)
+	private void OnFootstepTriggerExit (Collider other)
 	{
 		// detach this object's root from whatever it was parented to:
 		transform.root.parent = null;
