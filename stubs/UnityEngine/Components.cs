@@ -16,8 +16,10 @@ namespace UnityEngine
 		public int vertexCount => vertices.Length;
 		public int subMeshCount => subMeshes.Count;
 
+		/// <summary>
+		/// Makes one submesh of triangles.
+		/// </summary>
 		public int[] triangles {
-			get => GetTriangles(0);
 			set { subMeshes.Clear(); subMeshes.Add((value, false)); }
 		}
 
