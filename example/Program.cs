@@ -72,6 +72,7 @@ for (int frame = 1; frame <= Frames; frame++) {
 	Thread.Sleep(16);
 }
 Send("OnApplicationQuit");
+Send("OnDestroy");
 
 Console.WriteLine("Player at " + player.transform.position + ", platform at " + platform.transform.position);
 foreach (GameObject cam in new[] { mainCamera, radar })

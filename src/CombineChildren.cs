@@ -34,6 +34,9 @@ public class CombineChildren : MonoBehaviour {
 				
 				Material[] materials = curRenderer.sharedMaterials;
 				for (int m=0;m<materials.Length;m++) {
+					// An empty material slot can't be a table key, so its submesh is left out.
+					if (materials[m] == null)
+						continue;
 					// Extra materials beyond the submesh count reuse the last submesh. Example: 3
 					// materials, 2 submeshes give indexes 0, 1, 1.
 					instance.subMeshIndex = System.Math.Min(m, instance.mesh.subMeshCount - 1);

@@ -24,12 +24,12 @@ public class FootstepTriggerHandlers : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Unparents the whole hierarchy on any trigger exit, whichever collider left.
+	/// Unparents this object, with its children, on any trigger exit, whichever collider left.
 	/// </summary>
 	private void OnFootstepTriggerExit (Collider other)
 	{
-		// detach this object's root from whatever it was parented to:
-		transform.root.parent = null;
+		// detach this object from whatever it was parented to:
+		transform.parent = null;
 	}
 	
 	//this occurs when the player jumps onto something or falls onto something!

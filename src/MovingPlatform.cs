@@ -18,8 +18,8 @@ public class MovingPlatform : MonoBehaviour {
         //TAKES CARE OF DIRECTION CHANGES: -AMPLITUDE/2 + SPEED*TIME
         offset = Mathf.PingPong(Time.time, amplitude) - amplitude / 2;
 
-        // PingPong(t, 1) - 0.5 stays within ±0.5, so each frame's relative step stays within
-        // ±0.125 units (0.5 / 4).
-        transform.Translate(offset / frequency, 0f, 0f);
+        // PingPong(t, 1) - 0.5 stays within ±0.5, so the platform stays within ±0.125 units
+        // (0.5 / 4) of where it started, whatever the frame rate.
+        transform.position = new Vector3(startingX + offset / frequency, transform.position.y, transform.position.z);
     }
 }

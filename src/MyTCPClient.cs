@@ -34,13 +34,13 @@ public class MyTCPClient : TcpClient
             Byte[] receivePacket = new Byte[1024];
             int numberOfBytesRead = 0;
 
-            // Buffered leftovers are examined only inside this loop, so a call where the stream
-            // has no data returns false.
-            while (ns.DataAvailable)
+            // Runs while the stream has data, and also for a whole packet that an earlier read left
+            // in the buffer, which is then returned without waiting for more data.
+            while (ns.DataAvailable || (incomingPacketCurrentSize >= sizeof(uint) && incomingPacketCurrentSize >= BitConverter.ToUInt32(incomingPacket, 0) + sizeof(uint)))
             {
                 // Reads no more than the free space, so the buffer never overflows.
                 int freeSpace = incomingPacket.Length - (int)incomingPacketCurrentSize;
-                numberOfBytesRead = ns.Read(receivePacket, 0, Math.Min(receivePacket.Length, freeSpace));
+                numberOfBytesRead = ns.DataAvailable ? ns.Read(receivePacket, 0, Math.Min(receivePacket.Length, freeSpace)) : 0;
                 Debug.Log("Number of bytes read: " + numberOfBytesRead);
 
                 if (numberOfBytesRead > 0)

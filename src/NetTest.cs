@@ -265,8 +265,9 @@ public class NetTest : MonoBehaviour {
                 // Create a new clone of the original prefab, position it, and using...
                 UnityEngine.Object playerClone = (UnityEngine.Object)Instantiate(playerModel, new Vector3(x, y, z), Quaternion.identity);
 
-                // ... put it in a managed hashtable for world query operations.
-                playerTable.Add(players_nearby_packet.playerInfo[0].serverID, playerClone);
+                // ... put it in a managed hashtable for world query operations; a player sent again
+                // is looked up as the newest clone.
+                playerTable[players_nearby_packet.playerInfo[0].serverID] = playerClone;
 
                 Debug.Log("New player named : " + players_nearby_packet.playerInfo[0].strName);
 

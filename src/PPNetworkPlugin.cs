@@ -31,8 +31,13 @@ public class PPNetworkPlugin : MonoBehaviour {
 		
 	}
 
+	// Releases the native library when this object is destroyed, as on quitting.
+	void OnDestroy () {
+		Stop();
+	}
+
 	/// <summary>
-	/// Stop is not a Unity message, so it runs only when called explicitly.
+	/// Stop is not a Unity message; OnDestroy calls it.
 	/// </summary>
 	void Stop()
 	{

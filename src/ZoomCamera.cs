@@ -10,9 +10,10 @@ public class ZoomCamera : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         float wheelValue = Input.GetAxis("Mouse ScrollWheel");
-        // oldValue is read only in Start, so each frame moves along local z by the difference from
-        // that first reading.
+        // The wheel axis is this frame's movement, so the reading taken in Start, on the first
+        // frame, is taken off that frame alone; later frames move along local z by the wheel.
         float diff = wheelValue - oldValue;
+        oldValue = 0;
         camera.transform.Translate(0, 0, diff);
 	}
 }

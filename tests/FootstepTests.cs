@@ -15,7 +15,9 @@ public class FootstepTests : HostTest
 		feet.SendMessage("OnTriggerEnter", platform);
 		Assert.Equal("Collision", log.ToString().Trim());
 		feet.SendMessage("OnTriggerEnter", feet.GetComponent(typeof(Collider)));
+		player.transform.parent = platform.transform;
 		feet.SendMessage("OnTriggerExit", platform);
+		Assert.Null(player.transform.parent);
 		Assert.Equal("Collision", log.ToString().Trim());
 
 		player.SendMessage("OnCollisionEnter", new Collision { contacts = new[] {

@@ -125,6 +125,15 @@ public class MyTCPClientTests : ServerTest
 	}
 
 	[Fact]
+	public void TwoPacketsInOneReadComeBackOneACallWithoutMoreData()
+	{
+		Assert.True(Receive(frame.Concat(Frame(0x31000004, new byte[] { 9 })).ToArray()));
+		Assert.True(client.PacketAvailable(ref size, ref id, ref data));
+		Assert.Equal((1u, 0x31000004u), (size, id));
+		Assert.False(client.PacketAvailable(ref size, ref id, ref data));
+	}
+
+	[Fact]
 	public void ABadSizeDiscardsWhatWasBuffered()
 	{
 		foreach (int bad in new[] { 3, 1021 }) {

@@ -90,6 +90,15 @@ public class CombineChildrenTests : HostTest
 	}
 
 	[Fact]
+	public void AnEmptyMaterialSlotIsLeftOut()
+	{
+		GameObject parent = Parent(stone, null);
+
+		Assert.Same(stone, parent.renderer.material);
+		Assert.Equal(3, ((MeshFilter)parent.GetComponent(typeof(MeshFilter))).mesh.vertexCount);
+	}
+
+	[Fact]
 	public void TwoMaterialsMakeOneCombinedMeshChildEach()
 	{
 		GameObject parent = Parent(stone, grass);
@@ -114,10 +123,11 @@ public class SimpleScriptTests : HostTest
 
 		Time.time = 0.25f;
 		platform.SendMessage("Update");
+		platform.SendMessage("Update");
 		AssertNear(new Vector3(4.9375f, 0, 0), platform.transform.position);
 		Time.time = 1f;
 		platform.SendMessage("Update");
-		AssertNear(new Vector3(5.0625f, 0, 0), platform.transform.position);
+		AssertNear(new Vector3(5.125f, 0, 0), platform.transform.position);
 	}
 
 	[Fact]
@@ -129,6 +139,9 @@ public class SimpleScriptTests : HostTest
 		cam.SendMessage("Start");
 
 		Input.axes["Mouse ScrollWheel"] = 0.75f;
+		cam.SendMessage("Update");
+		AssertNear(new Vector3(0.5f, 0, 0), cam.transform.position);
+		Input.axes["Mouse ScrollWheel"] = 0;
 		cam.SendMessage("Update");
 		AssertNear(new Vector3(0.5f, 0, 0), cam.transform.position);
 	}
