@@ -188,8 +188,8 @@ public class NetTest : MonoBehaviour {
 			case Packet.Packet_S2C_Types.Enter_Failed:
 			{
                 // The first two data bytes are a 16-bit error code.
-                short nerorCode = BitConverter.ToInt16(packetData, 0);
-				Debug.Log("Enter_Failed.  Reason: " + nerorCode);
+                short errorCode = BitConverter.ToInt16(packetData, 0);
+				Debug.Log("Enter_Failed.  Reason: " + errorCode);
 				break;
 			}
 			
