@@ -22,8 +22,8 @@ public class PPNetworkPlugin : MonoBehaviour {
 	void Start () {
 		// The result code is only logged. Loading fails here with DllNotFoundException if the
 		// PPNetwork library is absent.
-		int intConnect = Initialize();
-		Debug.Log(intConnect);
+		int result = Initialize();
+		Debug.Log(result);
 	}
 
 	// Update is called once per frame
@@ -41,7 +41,7 @@ public class PPNetworkPlugin : MonoBehaviour {
 	/// </summary>
 	void Stop()
 	{
-		int intConnect = Shutdown();
-		Debug.Log(intConnect);
+		int result = Shutdown();
+		Debug.Log(result);
 	}
 }
