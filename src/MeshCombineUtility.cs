@@ -199,10 +199,9 @@ public partial class MeshCombineUtility {
 		// Copies src.Length items but advances by vertexcount. A shorter source, such as an empty
 		// uv1, leaves zeros in the remaining slots.
 		for (int i=0;i<src.Length;i++) {
-			ref Vector3 pos = ref dst[i + offset];
 			// MultiplyPoint applies translation; the normal copy uses MultiplyVector, which does
 			// not.
-			pos = transform.MultiplyPoint (src[i]);
+			dst[i + offset] = transform.MultiplyPoint (src[i]);
 		}
 		offset += vertexcount;
 	} // end Copy()
@@ -211,8 +210,7 @@ public partial class MeshCombineUtility {
 	static void CopyNormal ( 
 		int vertexcount, Vector3[] src, Vector3[] dst, ref int offset, Matrix4x4 transform) {
 		for (int i=0;i<src.Length;i++) {
-			ref Vector3 nrm = ref dst[i + offset];
-			nrm = transform.MultiplyVector (src[i]).normalized;
+			dst[i + offset] = transform.MultiplyVector (src[i]).normalized;
 		}
 		offset += vertexcount;
 	} // end CopyNormal()
@@ -231,8 +229,7 @@ public partial class MeshCombineUtility {
 	// Copy UVs (planar map)
 	static void Copy (int vertexcount, Vector2[] src, Vector2[] dst, ref int offset) {
 		for (int i=0;i<src.Length;i++) {
-			ref Vector2 uv = ref dst[i + offset];
-			uv = src [i];
+			dst[i + offset] = src [i];
 		}
 		offset += vertexcount;
 	} // end Copy()

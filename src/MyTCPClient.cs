@@ -45,7 +45,7 @@ public class MyTCPClient : TcpClient
 
                 if (numberOfBytesRead > 0)
                 {
-                    Array.Copy(receivePacket, 0L, incomingPacket, (long)incomingPacketCurrentSize, (long)numberOfBytesRead);
+                    Array.Copy(receivePacket, 0, incomingPacket, incomingPacketCurrentSize, numberOfBytesRead);
                     incomingPacketCurrentSize += (uint)numberOfBytesRead;
                 }
 

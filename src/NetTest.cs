@@ -167,7 +167,6 @@ public class NetTest : MonoBehaviour {
         // Polls once per frame, so at most one packet is handled per frame.
         Byte[] packetDataBytes;
         uint packetSize = 0, packetID = 0;
-        packetSize = 0;
         packetDataBytes = null;
 		
 		if(tcpClient.PacketAvailable(ref packetSize, ref packetID, ref packetDataBytes))
@@ -263,7 +262,7 @@ public class NetTest : MonoBehaviour {
 				y = xTemp;
 
                 // Create a new clone of the original prefab, position it, and using...
-                UnityEngine.Object playerClone = (UnityEngine.Object)Instantiate(playerModel, new Vector3(x, y, z), Quaternion.identity);
+                UnityEngine.Object playerClone = Instantiate(playerModel, new Vector3(x, y, z), Quaternion.identity);
 
                 // ... put it in a managed hashtable for world query operations; a player sent again
                 // is looked up as the newest clone.
