@@ -68,7 +68,7 @@ public class MyTCPClient : TcpClient
 
                 if (incomingPacketCurrentSize >= sizeof(uint) * 2)
                 {
-                    packetID = BitConverter.ToUInt32(incomingPacket, 4);
+                    packetID = BitConverter.ToUInt32(incomingPacket, sizeof(uint));
                     Debug.Log("Packet ID: " + packetID);
                 }
 
